@@ -10,7 +10,6 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
     using Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
     using FlexRayDataModel.Interfaces;
 
-    using TorneTec.Hbc.Data.HBM2.I;
     using System.ComponentModel;
     using Bus.Common.BusDataAccessSupporterBase.Interfaces.Common;
 

@@ -4,7 +4,6 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
 
     using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
     using torneTec.FlexRayMM.TrcFileGenerator.Interfaces;
-    using torneTec.FlexRayMM.TrcFileGenerator.Internal.DataAccessSupport;
     using TorneTec.Hbc.Data;
 
     using IKMatrixFrame = torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel.IKMatrixFrame;
@@ -77,7 +76,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 this,
                 ETrcElementType.RxCachedFRHILRawDataStatus,
                 genParameters,
-                "Status");
+                "Status",
+                false);
 
             rawStatusVariable.SetFlags(ETrcFlag.Fixed | ETrcFlag.Mapped);
 
@@ -97,7 +97,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 this,
                 ETrcElementType.TxCachedFRHILRawDataSrcSwitch,
                 genParameters,
-                "Switch");
+                "Switch",
+                false);
 
             return rawSrcSwitchVariable;
         }
@@ -114,7 +115,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 this,
                 ETrcElementType.RxTriggeredFRHILRawDataValue,
                 genParameters,
-                "RXBytes");
+                "RXBytes",
+                false);
 
             rxRawDataVariable.SetFlags(ETrcFlag.Fixed | ETrcFlag.Mapped);
 
@@ -135,7 +137,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 this,
                 ETrcElementType.TxCachedFRHILRawDataManValue,
                 genParameters,
-                "TXBytes");
+                "TXBytes",
+                false);
 
             return txRawDataVariable;
         }

@@ -678,7 +678,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // Validity". Dynamic and frame-based gives "Dynamic Validity Status". Constant and
             // PDU-based gives "Validity". Constant and frame-based gives "Validity Status".
             string alias = asDynamicValue ? pduBased ? "Dynamic Validity" : "Dynamic Validity Status" : pduBased ? "Validity" : "Validity Status";
-            ESignalCStructurePointer sigPointer = asDynamicValue ? ESignalCStructurePointer.TX_validity_dynamic : ESignalCStructurePointer.TX_validity_constant;
+            ESignalCStructurePointer sigPointer = asDynamicValue ? ESignalCStructurePointer.Dynamic_status : ESignalCStructurePointer.Constant_status;
             return CreateNonStructVariable(alias, sigPointer, EDataTypes.Coded_UInt32, this, asDynamicValue ? torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXDynValidityStatus : torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXValidityStatus, string.Empty);
         }
 

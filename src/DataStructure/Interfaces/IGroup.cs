@@ -1,15 +1,17 @@
 using System.Collections.Generic;
 
-namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.Interfaces
+namespace torneTec.FlexRayMM.TrcFileGenerator.Interfaces
 {
 	/// <summary>
-	/// A group nests recursively through SubGroups and is itself an IGroupElement.
+	/// A group nests recursively through SubGroups and is itself an ITrcElement.
 	/// </summary>
-	internal interface IGroup : IGroupElement
+	public interface IGroup : ITrcElement
 	{
 		string Name { get; }
-		ICollection<IParameter> Parameters { get; }
+		ICollection<ITrcParameter> Parameters { get; }
 		ICollection<IGroup> SubGroups { get; }
 		ICollection<IVariable> Variables { get; }
+		ICollection<ITrcElement> Children { get; }
+		void AddChildElement(ITrcElement element);
 	}
 }

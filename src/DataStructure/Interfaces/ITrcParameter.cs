@@ -1,9 +1,9 @@
-namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.Interfaces
+namespace torneTec.FlexRayMM.TrcFileGenerator.Interfaces
 {
 	/// <summary>
 	/// Value is held as text regardless of the parameter's meaning.
 	/// </summary>
-	internal interface IParameter
+	public interface ITrcParameter
 	{
 		string Name { get; }
 		string Value { get; }

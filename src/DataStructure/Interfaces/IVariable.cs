@@ -1,13 +1,15 @@
 using System.Collections.Generic;
 
-namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.Interfaces
+namespace torneTec.FlexRayMM.TrcFileGenerator.Interfaces
 {
 	/// <summary>
 	/// Variables carry their own named parameters, separate from the enclosing group's.
 	/// </summary>
-	internal interface IVariable : IGroupElement
+	public interface IVariable : ITrcElement
 	{
 		string Name { get; }
-		ICollection<IParameter> Parameters { get; }
+		ICollection<ITrcParameter> Parameters { get; }
+		void SetFlags(ETrcFlag trcFlags);
+		void SetDescription(string description);
 	}
 }

@@ -6,7 +6,6 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
     using System.Linq;
 
     using torneTec.FlexRayMM.TrcFileGenerator.Interfaces;
-    using torneTec.FlexRayMM.TrcFileGenerator.Internal.DataAccessSupport;
     using TorneTec.Hbc.Data;
 
     /// <summary>

@@ -103,9 +103,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
                     ? this.bdasAcc.BusCfgFrameIfc.Relations.IsChildOfBusCfgOutPort : this.bdasAcc.BusCfgFrameIfc.Relations.IsChildOfBusCfgInPort;
                 foreach (IObjectBase hilPort in childRelation.Children(hilFrame))
                 {
-                    // Monitoring keeps only monitored ports and Simulation only unmonitored ones;
+                    // Monitoring keeps only monitored ports and Receiving only unmonitored ones;
                     // a missing IsMonitored value counts as not monitored.
-                    if (eConfigType == EConfigType.Monitoring || eConfigType == EConfigType.Simulation)
+                    if (eConfigType == EConfigType.Monitoring || eConfigType == EConfigType.Receiving)
                     {
                         bool? isMonitored = this.bdasAcc.BusCfgAbstractPortIfc.Data.IsMonitored.GetValue(hilPort);
                         bool isHilPortMonitored = isMonitored.HasValue ? isMonitored.Value : false;
