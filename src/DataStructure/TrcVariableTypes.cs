@@ -302,7 +302,6 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                     return 32;
                 case EVariableType.S64:
                 case EVariableType.U64:
-                    return 8;
                 case EVariableType.Double:
                     return 64;
                 default:
