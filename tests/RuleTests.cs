@@ -7,6 +7,7 @@ using torneTec.FlexRayMM.TrcFileGenerator.Interfaces;
 using torneTec.FlexRayMM.TrcFileGenerator.Internal;
 using torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure;
 using Xunit;
+using static TrcFileGenerator.Tests.TrcRun;
 
 namespace TrcFileGenerator.Tests
 {
@@ -51,9 +52,6 @@ namespace TrcFileGenerator.Tests
 
         private static TrcVariableType T(EVariableType type, uint dimension = 1) =>
             TrcVariableType.GetTrcVariableType(type, dimension);
-
-        private static string Param(TrcElement element, string name) =>
-            element.Parameters.FirstOrDefault(p => p.Name == name)?.Value;
 
         // "8" is a raw 8-bit field, "U16:4" a typed field (EVariableType.U16, dimension 4).
         private static CStructure Structure(string fields) =>
