@@ -44,6 +44,17 @@ namespace TrcFileGenerator.Tests
             }
         }
 
+        [Fact]
+        public void SlTxValueIsPhysicalOnlyWhereTheCodingHasAPhysicalType()
+        {
+            TrcRun run = Generate("base", ("hProject", "PhysicalDataTypeConversionLayer", "Com"), ("hOutBCM_Body", "SLBlockGeneration", true),
+                ("hsTemp", "DefaultSLDataType", "Physical"), ("hsDoor", "DefaultSLDataType", "Physical"));
+            IGroup signals = Find(run.Root(ETrcDataStructureType.PDUBased), "BusSystems/FlexRay/Sending/BCM/Channel A/BodyStatus/Signals");
+
+            Assert.Equal("Tx Physical Value|Available SL Physical Value", Aliases(Find(signals, "x/InteriorTemp_OUT/Tx Inspect")));
+            Assert.Equal("Tx Value|Available SL Value", Aliases(Find(signals, "x/DoorState_OUT/Tx Inspect")));
+        }
+
         [Theory]
         [InlineData("Sending/BCM/Channel A/BodyStatus", "Signals|Trigger|CRC Data|Raw Data|Transmission Mode")]
         [InlineData("Sending/BCM/Channel A/NM_BCM", "Signals|Enable|Trigger|CRC Data|Raw Data")]

@@ -93,6 +93,8 @@ namespace TrcFileGenerator.Tests
         [Theory]
         [InlineData("258", 3u, "[ 2, 1, 0 ]")]
         [InlineData("-1", 2u, "[ 255, 255 ]")]
+        [InlineData("258", 10u, "[ 2, 1, 0, 0, 0, 0, 0, 0, 0, 0 ]")]       // bytes past the eighth are zero
+        [InlineData("-2", 10u, "[ 254, 255, 255, 255, 255, 255, 255, 255, 255, 255 ]")] // or the sign
         public void FactorySplitsArrayValueIntoLittleEndianBytes(string value, uint dimension, string expected)
         {
             TrcVariableType.Clear();
@@ -167,9 +169,10 @@ namespace TrcFileGenerator.Tests
         }
 
         [Fact]
-        public void AliasParameterDoublesQuotesAndSlashes()
+        public void AliasAndDescriptionParametersDoubleQuotesAndSlashes()
         {
             Assert.Equal("\"a\"\"b//c\"", new AliasParameter("a\"b/c").Value);
+            Assert.Equal("\"a\"\"b//c\"", new DescriptionParameter("a\"b/c").Value);
         }
 
         private sealed class AliasedGroup : Group

@@ -24,7 +24,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 throw new ArgumentNullException("description");
             }
 
-            this.description = description;
+            // Turned into a trc string like the alias, so a quote cannot end the quoted value early.
+            this.description = Helper.TransformIntoTrcString(description);
         }
 
         public string Name
@@ -34,8 +35,6 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
 
         public string Value
         {
-            // The description is wrapped in double quotes without escaping, so a quote inside it
-            // ends up in the output unchanged.
             get { return "\"" + this.description + "\""; }
         }
     }

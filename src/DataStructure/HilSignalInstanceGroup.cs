@@ -789,8 +789,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable slTxValue;
                 // The SL variant follows the default SL data type of the bus signal, not the
                 // physical-value setting. A physical SL variant needs a physical type, and
-                // tx_sl_phys_value exists only when physical creation is possible.
-                if (this.IsSLDataTypePhysical)
+                // tx_sl_phys_value exists only when physical creation is possible, so the coded
+                // variant is taken otherwise.
+                if (this.IsSLDataTypePhysical && this.isPhysicalValueCreationPossible)
                 {
                     slTxValue = this.CreatePhysicalSLTxValueVariable(group);
                 }

@@ -107,9 +107,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
 
                 for (int i = 0; i < type.Dimension; i++)
                 {
-                    // Bytes past the eighth repeat earlier bytes, because C# masks the shift count
-                    // of a 64-bit value to 6 bits.
-                    valueArray[i] = (byte)(signedValue >> i * 8);
+                    // C# masks the shift count of a 64-bit value to 6 bits, so bytes past the
+                    // eighth shift by 63 and take the sign.
+                    valueArray[i] = (byte)(signedValue >> Math.Min(i * 8, 63));
                 }
             }
             else
@@ -119,7 +119,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
 
                 for (int i = 0; i < type.Dimension; i++)
                 {
-                    valueArray[i] = (byte)(unsignedValue >> i * 8);
+                    valueArray[i] = (byte)(i < 8 ? unsignedValue >> i * 8 : 0);
                 }
             }
 
