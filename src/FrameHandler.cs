@@ -17,7 +17,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
         private readonly EFrameTriggeringType frameTriggeringType;
         private readonly bool isNM;
         private readonly int slotId;
-        private readonly int baseCylce;
+        private readonly int baseCycle;
         private readonly int cycleRepetition;
 
         private readonly GeneratorParameters _generatorParameters;
@@ -30,24 +30,24 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
             this.bdasAcc = this._generatorParameters.BdasAccessors;
 
             // First throws if the HIL frame has no ECU frame reference.
-            var moderFrame = this.bdasAcc.BusCfgFrameIfc.Relations.ECUFrameRef.Children(hilFrame).First();
+            var ecuFrame = this.bdasAcc.BusCfgFrameIfc.Relations.ECUFrameRef.Children(hilFrame).First();
             IKMatrixFrameData kMatrixFrameData = bdasAcc.KMatrixFrameIfc.Data;
 
-            var kMatrixFrames = this.bdasAcc.KMatrixFrameIfc.Relations.IsChildOfKMatrixOutPort.Children(moderFrame);
+            var kMatrixOutPorts = this.bdasAcc.KMatrixFrameIfc.Relations.IsChildOfKMatrixOutPort.Children(ecuFrame);
             // A frame with no KMatrix output port leaves the sending ECU null, so callers must
             // allow for that.
-            if (kMatrixFrames != null && kMatrixFrames.Count() > 0)
+            if (kMatrixOutPorts != null && kMatrixOutPorts.Count() > 0)
             {
-                this.sendingEcu = this.bdasAcc.KMatrixOutPortIfc.Relations.IsChildOfKMatrixECU.Children(kMatrixFrames.First()).First();
+                this.sendingEcu = this.bdasAcc.KMatrixOutPortIfc.Relations.IsChildOfKMatrixECU.Children(kMatrixOutPorts.First()).First();
             }
 
             // Each of these values must be set in the data model, since Value on an empty nullable
             // throws.
-            this.frameTriggeringType = kMatrixFrameData.FrameTriggeringType.GetValue(moderFrame).Value;
-            this.isNM = kMatrixFrameData.FrameContentType.GetValue(moderFrame).Value == EFrameContentType.NmFrame;
-            this.slotId = kMatrixFrameData.SlotId.GetValue(moderFrame).Value;
-            this.baseCylce = kMatrixFrameData.BaseCycle.GetValue(moderFrame).Value;
-            this.cycleRepetition = kMatrixFrameData.CycleRepetition.GetValue(moderFrame).Value;
+            this.frameTriggeringType = kMatrixFrameData.FrameTriggeringType.GetValue(ecuFrame).Value;
+            this.isNM = kMatrixFrameData.FrameContentType.GetValue(ecuFrame).Value == EFrameContentType.NmFrame;
+            this.slotId = kMatrixFrameData.SlotId.GetValue(ecuFrame).Value;
+            this.baseCycle = kMatrixFrameData.BaseCycle.GetValue(ecuFrame).Value;
+            this.cycleRepetition = kMatrixFrameData.CycleRepetition.GetValue(ecuFrame).Value;
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
                 return result;
             }
 
-            result = this.baseCylce - other.baseCylce;
+            result = this.baseCycle - other.baseCycle;
             if (result != 0)
             {
                 return result;

@@ -9,7 +9,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
     public interface IFrameParameterProvider
     {
         /// <summary>
-        /// Gets the sending ECU frame of the HiL frame.
+        /// Gets the sending ECU of the HiL frame.
         /// </summary>
         IObjectBase SendingEcu { get; }
 

@@ -33,7 +33,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
             {
                 // Resets the depth so an earlier call that ended with a nonzero depth does not
                 // shift this output.
-                structureDeep = 0;
+                structureDepth = 0;
                 WriteTrcGroup(root);
                 appendLine(string.Empty);
                 appendLine(string.Empty);
@@ -52,22 +52,22 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
         {
             StringBuilder indentedLine = new StringBuilder();
             indentedLine.AppendFormat("{0}{1}",
-                new string(' ', (int)(structureDeep * tabWidth)), line);
+                new string(' ', (int)(structureDepth * tabWidth)), line);
             appendLine(indentedLine.ToString());
         }
 
         private void Tab()
         {
-            ++structureDeep;
+            ++structureDepth;
         }
 
         private void BackTab()
         {
             // Depth never goes below zero, so an unmatched BackTab is ignored instead of wrapping
             // the unsigned counter.
-            if (structureDeep > 0)
+            if (structureDepth > 0)
             {
-                --structureDeep;
+                --structureDepth;
             }
         }
 
@@ -132,7 +132,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
         #endregion
 
         #region private Fields
-        private uint structureDeep;
+        private uint structureDepth;
         private readonly uint tabWidth;
         private readonly AppendLine appendLine;
         #endregion

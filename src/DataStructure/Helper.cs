@@ -68,10 +68,10 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             orderedHilPorts.Sort(
                 (element1, element2) =>
                 {
-                    IObjectBase eCuAbstractPort1 = abstractPortRelIfc.ECURef.Children(element1).First();
-                    IObjectBase eCuAbstractPort2 = abstractPortRelIfc.ECURef.Children(element2).First();
+                    IObjectBase ecu1 = abstractPortRelIfc.ECURef.Children(element1).First();
+                    IObjectBase ecu2 = abstractPortRelIfc.ECURef.Children(element2).First();
                     return
-                        (shortNameAcc.GetValue(eCuAbstractPort1).CompareTo(shortNameAcc.GetValue(eCuAbstractPort2)));
+                        (shortNameAcc.GetValue(ecu1).CompareTo(shortNameAcc.GetValue(ecu2)));
                 });
 
             return orderedHilPorts;
@@ -92,10 +92,10 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// </summary>
         internal static string GetTimingString(IObjectBase ecuFrame, IKMatrixFrame kMatrixFrameIfc)
         {
-            int cycleRep = kMatrixFrameIfc.Data.BaseCycle.GetValue(ecuFrame).Value;
+            int baseCycle = kMatrixFrameIfc.Data.BaseCycle.GetValue(ecuFrame).Value;
             int slotId = kMatrixFrameIfc.Data.SlotId.GetValue(ecuFrame).Value;
-            int baseCycle = kMatrixFrameIfc.Data.CycleRepetition.GetValue(ecuFrame).Value;
-            return string.Format("{0}_{1}_{2}", slotId, cycleRep, baseCycle);
+            int cycleRepetition = kMatrixFrameIfc.Data.CycleRepetition.GetValue(ecuFrame).Value;
+            return string.Format("{0}_{1}_{2}", slotId, baseCycle, cycleRepetition);
         }
 
         internal static bool IsPDUBasedFile(IKMatrixData ecuNetworkData)

@@ -490,9 +490,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // signal instance has no ECU signal instance or no frame, and .Value throws when the
             // frame content type is not set.
             IObjectBase ecuSignalInstance = bdasAccessors.BusCfgSignalInstanceIfc.Relations.ECUSignalInstanceRef.Children(hilSignalInstance).First();
-            IObjectBase kMatrixSignalInstance = bdasAccessors.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixFrame.Children(ecuSignalInstance).First();
+            IObjectBase kMatrixFrame = bdasAccessors.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixFrame.Children(ecuSignalInstance).First();
 
-            EFrameContentType frameContentType = bdasAccessors.KMatrixFrameIfc.Data.FrameContentType.GetValue(kMatrixSignalInstance).Value;
+            EFrameContentType frameContentType = bdasAccessors.KMatrixFrameIfc.Data.FrameContentType.GetValue(kMatrixFrame).Value;
             return frameContentType == EFrameContentType.NM;
         }
 
@@ -1062,9 +1062,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 // are not reset per loop pass, so an in port connected under one entry and an out
                 // port connected under a later one also give true.
                 IObjectBase busCfgSignal = this.bdasAcc.BusCfgSignalInstanceIfc.Relations.IsChildOfBusCfgSignal.Children(this.HilSignalInstance).First();
-                foreach (IObjectBase busCfgFrame in this.bdasAcc.BusCfgSignalIfc.Relations.IsParentOfBusCfgSignalInstance.Children(busCfgSignal))
+                foreach (IObjectBase busCfgSignalInstance in this.bdasAcc.BusCfgSignalIfc.Relations.IsParentOfBusCfgSignalInstance.Children(busCfgSignal))
                 {
-                    IEnumerable<IObjectBase> inPorts = this.bdasAcc.BusCfgSignalInstanceIfc.Relations.IsChildOfBusCfgInPort.Children(busCfgFrame);
+                    IEnumerable<IObjectBase> inPorts = this.bdasAcc.BusCfgSignalInstanceIfc.Relations.IsChildOfBusCfgInPort.Children(busCfgSignalInstance);
                     foreach (IObjectBase inPort in inPorts)
                     {
                         if (CommonDMChecker.IsConnectedWithTask(inPort))
@@ -1073,7 +1073,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                         }
                     }
 
-                    IEnumerable<IObjectBase> outPorts = this.bdasAcc.BusCfgSignalInstanceIfc.Relations.IsChildOfBusCfgOutPort.Children(busCfgFrame);
+                    IEnumerable<IObjectBase> outPorts = this.bdasAcc.BusCfgSignalInstanceIfc.Relations.IsChildOfBusCfgOutPort.Children(busCfgSignalInstance);
                     foreach (IObjectBase outPort in outPorts)
                     {
                         if (CommonDMChecker.IsConnectedWithTask(outPort))
@@ -1378,8 +1378,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         private string GetEcuCodingRef()
         {
             IObjectBase ecuSignalInstance = this.bdasAcc.BusCfgSignalInstanceIfc.Relations.ECUSignalInstanceRef.Children(this.HilSignalInstance).First();
-            IObjectBase kMatrixSignalInstance = this.bdasAcc.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixSignal.Children(ecuSignalInstance).First();
-            IObjectBase kMatrixCoding = this.bdasAcc.KMatrixSignalIfc.Relations.IsParentOfKMatrixCoding.Children(kMatrixSignalInstance).First();
+            IObjectBase kMatrixSignal = this.bdasAcc.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixSignal.Children(ecuSignalInstance).First();
+            IObjectBase kMatrixCoding = this.bdasAcc.KMatrixSignalIfc.Relations.IsParentOfKMatrixCoding.Children(kMatrixSignal).First();
             return this.bdasAcc.KMatrixIdAccessor.GetValue(kMatrixCoding);
         }
 
@@ -1437,18 +1437,18 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         {
             string ret;
             IObjectBase ecuSignalInstance = this.bdasAcc.BusCfgSignalInstanceIfc.Relations.ECUSignalInstanceRef.Children(this.HilSignalInstance).First();
-            IEnumerable<IObjectBase> kMatrixSubFrame = this.bdasAcc.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixSubFrame.Children(ecuSignalInstance);
-            IEnumerable<IObjectBase> kMatrixFrame = this.bdasAcc.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixFrame.Children(ecuSignalInstance);
+            IEnumerable<IObjectBase> kMatrixSubFrames = this.bdasAcc.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixSubFrame.Children(ecuSignalInstance);
+            IEnumerable<IObjectBase> kMatrixFrames = this.bdasAcc.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixFrame.Children(ecuSignalInstance);
             // A sub-frame (PDU) is preferred over the frame. First throws when the signal instance
             // has neither.
-            if (kMatrixSubFrame.Count() > 0)
+            if (kMatrixSubFrames.Count() > 0)
             {
-                IObjectBase element = kMatrixSubFrame.First();
+                IObjectBase element = kMatrixSubFrames.First();
                 ret = this.bdasAcc.KMatrixSubFrameIfc.Data.FibexId.GetValue(element);
             }
             else
             {
-                IObjectBase frame = kMatrixFrame.First();
+                IObjectBase frame = kMatrixFrames.First();
                 ret = this.bdasAcc.KMatrixFrameIfc.Data.FibexId.GetValue(frame);
             }
 
@@ -1474,12 +1474,12 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 {
                     // ... Get the KMatrix element (KMatrixSubFrame or KMatrixFrame) and then the id...
                     IObjectBase ecuSignalInstance = this.bdasAcc.BusCfgSignalInstanceIfc.Relations.ECUSignalInstanceRef.Children(busCfgSignalInstance).First();
-                    IEnumerable<IObjectBase> kMatrixSubFrame = this.bdasAcc.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixSubFrame.Children(ecuSignalInstance);
+                    IEnumerable<IObjectBase> kMatrixSubFrames = this.bdasAcc.KMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixSubFrame.Children(ecuSignalInstance);
 
                     // Take only SubPDURefs...
-                    if (kMatrixSubFrame.Count() > 0)
+                    if (kMatrixSubFrames.Count() > 0)
                     {
-                        IObjectBase element = kMatrixSubFrame.First();
+                        IObjectBase element = kMatrixSubFrames.First();
                         string id = this.bdasAcc.KMatrixSubFrameIfc.Data.FibexId.GetValue(element);
                         // Several signals can share a sub-PDU, so each ID is kept once, in the
                         // order first seen. An empty array means no matching sub-PDU was found.

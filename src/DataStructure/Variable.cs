@@ -208,9 +208,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             }
         }
 
-        private static string GetRawAlias(IEnumerable<ITrcParameter> iCollection)
+        private static string GetRawAlias(IEnumerable<ITrcParameter> parameters)
         {
-            foreach (ITrcParameter trcParameter in iCollection)
+            foreach (ITrcParameter trcParameter in parameters)
             {
                 if (trcParameter is AliasParameter && trcParameter.Value != null)
                 {

@@ -54,7 +54,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
         private readonly GeneratorParameters genParameters;
 
         /// <summary>
-        /// The BusDataOracle providing the bus abstraction data.
+        /// The accessors providing the bus abstraction data.
         /// </summary>
         private readonly BDASAccessors bdasAcc;
 
@@ -636,7 +636,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
                         string defaultValueManipVal = hilFrameWithPorts.DefaultTransmissionMode.HasValue ? hilFrameWithPorts.DefaultTransmissionMode.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
 
                         IVariable pdutmValueVar = VariableFactory.CreateVariable(commonVarName + "_PDUTMManipulationData[0]", EVariableType.UINT32, trcParent, ETrcElementType.TransmissionModeValue, genParameters, "Value", true, defaultValueManipVal);
-                        pdutmValueVar.SetDescription(GetTmValueDesription());
+                        pdutmValueVar.SetDescription(GetTmValueDescription());
 
                         variables.Add(pdutmValueVar);
 
@@ -653,7 +653,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
         /// This builds text such as "0(False): Cyclic[0.1 s]; 1(True): Event[0.02 s]", with the
         /// modes in ascending order.
         /// </summary>
-        private string GetTmValueDesription()
+        private string GetTmValueDescription()
         {
             StringBuilder sb = new StringBuilder();
             IKMatrixTransmissionModeTiming tmTimingIfc = kMatrixEntities.TransmissionModeTiming;
@@ -771,20 +771,20 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
         /// </summary>
         private string GetStringRepresentationOfTransmissionModeValue(uint? tmValue)
         {
-            string tmStringRepresenation = string.Empty;
+            string tmStringRepresentation = string.Empty;
             switch (tmValue)
             {
                 case 0:
-                    tmStringRepresenation = "(False)";
+                    tmStringRepresentation = "(False)";
                     break;
                 case 1:
-                    tmStringRepresenation = "(True)";
+                    tmStringRepresentation = "(True)";
                     break;
                 case 99:
-                    tmStringRepresenation = "(User Defined)";
+                    tmStringRepresentation = "(User Defined)";
                     break;
             }
-            return tmStringRepresenation;
+            return tmStringRepresentation;
         }
 
         /// <summary>
@@ -1212,11 +1212,11 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
             IKMatrixFrame kFrameIfc = static_bdasAcc.KMatrixFrameIfc;
             IList<IObjectBase> ecuPorts = new List<IObjectBase>();
 
-            foreach (IObjectBase ports in kFrameIfc.Relations.IsChildOfKMatrixOutPort.Children(hilPDU.ECUFrame))
+            foreach (IObjectBase port in kFrameIfc.Relations.IsChildOfKMatrixOutPort.Children(hilPDU.ECUFrame))
             {
-                if (IsECUPortConnectedWithCorrectChannel(ports, chName))
+                if (IsECUPortConnectedWithCorrectChannel(port, chName))
                 {
-                    ecuPorts.Add(ports);
+                    ecuPorts.Add(port);
                 }
             }
             if (ecuPorts.Count < 1)
@@ -1227,11 +1227,11 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
             IObjectBase ecu = kAbsPortIfc.Relations.IsChildOfKMatrixECU.Children(ecuPort).First();
             int counter = 0;
             
-            foreach (IObjectBase ports in kECUIfc.Relations.IsParentOfKMatrixOutPort.Children(ecu))
+            foreach (IObjectBase port in kECUIfc.Relations.IsParentOfKMatrixOutPort.Children(ecu))
             {
-                if (IsECUPortConnectedWithCorrectChannel(ports, chName))
+                if (IsECUPortConnectedWithCorrectChannel(port, chName))
                 {
-                  foreach (IObjectBase frame in kAbsPortIfc.Relations.IsParentOfKMatrixFrame.Children(ports))
+                  foreach (IObjectBase frame in kAbsPortIfc.Relations.IsParentOfKMatrixFrame.Children(port))
                   {
                     if (kFrameIfc.Data.ShortName.GetValue(frame).Equals(hilPDU.ShortName))
                     {
