@@ -96,9 +96,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
         #region ResourceField
 
         private readonly IObjectBase ecuSignalInstance;
-        private readonly Internal.DataStructure.GeneratorParameters genParameters;
-        private readonly torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel.IBusCfgEntities busCfgEntities;
-        private readonly torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel.IKMatrixEntities kMatrixEntities;
+        private readonly GeneratorParameters genParameters;
+        private readonly IBusCfgEntities busCfgEntities;
+        private readonly IKMatrixEntities kMatrixEntities;
 
         #endregion
 

@@ -87,7 +87,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
             AppendLine("endgroup");
         }
 
-        private void WriteTrcParameters(System.Collections.Generic.ICollection<ITrcParameter> parameters)
+        private void WriteTrcParameters(ICollection<ITrcParameter> parameters)
         {
             // No braces are written when there are no parameters.
             if (parameters.Count > 0)

@@ -175,7 +175,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         {
             IBusCfgProjectSettings busCfgProjectSettings = this.BusCfgEntities.ProjectSettings;
             IObjectBase busCfgRootNode = busCfgProjectSettings.TopNodes.First();
-            torneTec.FlexRayMM.FlexRayDataModel.Interfaces.EPhysicalDataTypeConversionLayer physicalDataTypeConversionLayer = busCfgProjectSettings.Data.PhysicalDataTypeConversionLayer.GetValue(busCfgRootNode).Value;
+            EPhysicalDataTypeConversionLayer physicalDataTypeConversionLayer = busCfgProjectSettings.Data.PhysicalDataTypeConversionLayer.GetValue(busCfgRootNode).Value;
             return physicalDataTypeConversionLayer.Equals(EPhysicalDataTypeConversionLayer.Com);
         }
     }

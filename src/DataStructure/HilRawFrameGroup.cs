@@ -6,8 +6,6 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
     using torneTec.FlexRayMM.TrcFileGenerator.Interfaces;
     using TorneTec.Hbc.Data;
 
-    using IKMatrixFrame = torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel.IKMatrixFrame;
-
     /// <summary>
     /// Group of one HiL frame's raw data: receiving frames get a data and a status variable,
     /// sending frames a data and a source switch variable.

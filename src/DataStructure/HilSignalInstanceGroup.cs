@@ -81,8 +81,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// <param name="chName">Name of the ch.</param>
         /// <param name="sigInstanceHandler">The signal instance handler.</param>
         /// <param name="parent">The parent node.</param>
-        public HilSignalInstanceGroup(GeneratorParameters genParameters, EConfigType configType, bool generateDataTypeSuffix, bool pduBased, EChName chName, SignalInstanceHandler sigInstanceHandler, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement parent)
-            : base(GetGroupName(sigInstanceHandler, configType, sigInstanceHandler.SendingEcu, pduBased, genParameters.BdasAccessors), parent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.HILSignalInstanceGroup)
+        public HilSignalInstanceGroup(GeneratorParameters genParameters, EConfigType configType, bool generateDataTypeSuffix, bool pduBased, EChName chName, SignalInstanceHandler sigInstanceHandler, ITrcElement parent)
+            : base(GetGroupName(sigInstanceHandler, configType, sigInstanceHandler.SendingEcu, pduBased, genParameters.BdasAccessors), parent, ETrcElementType.HILSignalInstanceGroup)
         {
             this.bdasAcc = genParameters.BdasAccessors;
             this.generateDataTypeSuffix = generateDataTypeSuffix;
@@ -152,7 +152,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // Is the occurring value a physical value?
             if (this.CreateRxPhysicalValue)
             {
-                torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable newVar = this.CreateRxPhysicalValueVariable();
+                IVariable newVar = this.CreateRxPhysicalValueVariable();
                 // The physical variable is added only when it is not null. The coded variable
                 // above is added without this check.
                 if (newVar != null)
@@ -211,9 +211,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // Is the occurring tx value a physical value?
             if (this.CreateTxPhysicalValue)
             {
-                torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable variable = this.CreateTxPhysicalValueVariable(false);
+                IVariable variable = this.CreateTxPhysicalValueVariable(false);
                 this.AddChildElement(variable);
-                torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable dynamicVariable = this.CreateTxPhysicalValueVariable(true);
+                IVariable dynamicVariable = this.CreateTxPhysicalValueVariable(true);
                 this.AddChildElement(dynamicVariable);
             }
 
@@ -532,7 +532,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         private IVariable CreateRxCodedValueVariable()
         {
             var codedValueName = "Value" + (this.generateDataTypeSuffix ? GetTypeString(this.codedDataType) : string.Empty);
-            return CreateNonStructVariable(codedValueName, ESignalCStructurePointer.Value, this.codedDataType, this, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TRCValue, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, string.Empty, sigInstanceHandler.RxCodedInitialValue);
+            return CreateNonStructVariable(codedValueName, ESignalCStructurePointer.Value, this.codedDataType, this, ETrcElementType.TRCValue, ETrcFlag.Read, string.Empty, sigInstanceHandler.RxCodedInitialValue);
         }
 
         /// <summary>
@@ -548,7 +548,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // the physical value.
             ESignalCStructurePointer sigPointer = this.dataTypeConversionInCom ? ESignalCStructurePointer.Phys_value : ESignalCStructurePointer.Value;
             string initialValue = this.dataTypeConversionInCom ? this.sigInstanceHandler.RxPhysicalInitialValue : this.sigInstanceHandler.RxCodedInitialValue;
-            var newVar = (Variable)this.CreateNonStructVariable(physicalValueName, sigPointer, this.dataTypeConversionInCom ? this.physicalDataType : this.codedDataType, this, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TRCPhysValue, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, this.unit, initialValue);
+            var newVar = (Variable)this.CreateNonStructVariable(physicalValueName, sigPointer, this.dataTypeConversionInCom ? this.physicalDataType : this.codedDataType, this, ETrcElementType.TRCPhysValue, ETrcFlag.Read, this.unit, initialValue);
 
             // Without conversion in COM the physical value is calculated by a linear scale.
             if (!this.dataTypeConversionInCom)
@@ -581,7 +581,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // PDU-based projects call it "Status". Frame-based ones get "Combined Status". The
             // initial value is given as the text "2".
             string alias = pduBased ? "Status" : "Combined Status";
-            return this.CreateNonStructVariable(alias, ESignalCStructurePointer.Status, EDataTypes.Coded_UInt32, this, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TRCStatus, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, string.Empty, "2");
+            return this.CreateNonStructVariable(alias, ESignalCStructurePointer.Status, EDataTypes.Coded_UInt32, this, ETrcElementType.TRCStatus, ETrcFlag.Read, string.Empty, "2");
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// <returns>The signal update bit variable.</returns>
         private IVariable CreateRxSignalUpdateBitVariable()
         {
-            return this.CreateNonStructVariable("Update Bit Value", ESignalCStructurePointer.Rx_update_bit_value, EDataTypes.Coded_UInt32, this, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TRCUpdateBitValue, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, string.Empty, "0");
+            return this.CreateNonStructVariable("Update Bit Value", ESignalCStructurePointer.Rx_update_bit_value, EDataTypes.Coded_UInt32, this, ETrcElementType.TRCUpdateBitValue, ETrcFlag.Read, string.Empty, "0");
         }
 
         /// <summary>
@@ -617,7 +617,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
 
             // The 6-argument overload sets neither flags nor unit, so TX values stay without the
             // Read flag.
-            return CreateNonStructVariable(codedValueName, asDynamicValue ? ESignalCStructurePointer.Dynamic_value : ESignalCStructurePointer.Constant_value, this.codedDataType, this, asDynamicValue ? torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXDynCodedValue : torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TRCValue, sigInstanceHandler.TxCodedDefaultValue);
+            return CreateNonStructVariable(codedValueName, asDynamicValue ? ESignalCStructurePointer.Dynamic_value : ESignalCStructurePointer.Constant_value, this.codedDataType, this, asDynamicValue ? ETrcElementType.TXDynCodedValue : ETrcElementType.TRCValue, sigInstanceHandler.TxCodedDefaultValue);
         }
 
         /// <summary>
@@ -639,7 +639,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // with conversion in COM, otherwise the coded default, which the scale then shows as
             // physical.
             string defaultValue = this.dataTypeConversionInCom ? this.sigInstanceHandler.TxPhysicalDefaultValue : this.sigInstanceHandler.TxCodedDefaultValue;
-            var newVar = (Variable)this.CreateNonStructVariable(physicalValueName.ToString(), asDynamicValue ? ESignalCStructurePointer.Dynamic_value : ESignalCStructurePointer.Constant_value, this.dataTypeConversionInCom ? this.physicalDataType : this.codedDataType, this, asDynamicValue ? torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXDynPhysValue : torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TRCPhysValue, defaultValue);
+            var newVar = (Variable)this.CreateNonStructVariable(physicalValueName.ToString(), asDynamicValue ? ESignalCStructurePointer.Dynamic_value : ESignalCStructurePointer.Constant_value, this.dataTypeConversionInCom ? this.physicalDataType : this.codedDataType, this, asDynamicValue ? ETrcElementType.TXDynPhysValue : ETrcElementType.TRCPhysValue, defaultValue);
 
             // Without conversion in COM the physical value is calculated by a linear scale.
             if (!this.dataTypeConversionInCom)
@@ -679,7 +679,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // PDU-based gives "Validity". Constant and frame-based gives "Validity Status".
             string alias = asDynamicValue ? pduBased ? "Dynamic Validity" : "Dynamic Validity Status" : pduBased ? "Validity" : "Validity Status";
             ESignalCStructurePointer sigPointer = asDynamicValue ? ESignalCStructurePointer.Dynamic_status : ESignalCStructurePointer.Constant_status;
-            return CreateNonStructVariable(alias, sigPointer, EDataTypes.Coded_UInt32, this, asDynamicValue ? torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXDynValidityStatus : torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXValidityStatus, string.Empty);
+            return CreateNonStructVariable(alias, sigPointer, EDataTypes.Coded_UInt32, this, asDynamicValue ? ETrcElementType.TXDynValidityStatus : ETrcElementType.TXValidityStatus, string.Empty);
         }
 
         /// <summary>
@@ -691,7 +691,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         {
             // The countdown and switch are members of the control structure, so CreateVariable is
             // used. It addresses them through the structure and not through a pointer name.
-            return this.CreateVariable("Countdown Value", "countdown", this.controlData, EDataTypes.Coded_UInt32, this, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXCountdown, string.Empty);
+            return this.CreateVariable("Countdown Value", "countdown", this.controlData, EDataTypes.Coded_UInt32, this, ETrcElementType.TXCountdown, string.Empty);
         }
 
         /// <summary>
@@ -706,7 +706,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             string valueProperty = this.generateACVariables ? "2" : string.Empty;
 
             var varName = pduBased ? "Source Switch" : "Switch";
-            return this.CreateVariable(varName, "source_switch", this.controlData, EDataTypes.Coded_UInt32, this, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXSwitch, valueProperty);
+            return this.CreateVariable(varName, "source_switch", this.controlData, EDataTypes.Coded_UInt32, this, ETrcElementType.TXSwitch, valueProperty);
         }
 
         /// <summary>
@@ -714,11 +714,11 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// </summary>
         /// <param name="trcParent">The TRC Parent.</param>
         /// <returns>The alive counter behavior variable.</returns>
-        private IVariable CreateTXACBehaviorVariable(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent)
+        private IVariable CreateTXACBehaviorVariable(ITrcElement trcParent)
         {
             // The behavior variable starts with the value "1" and lives in the control structure,
             // not in the manipulation data.
-            return this.CreateVariable("Runtime Behavior", "ac_behavior", this.controlData, EDataTypes.Coded_UInt32, trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXACBehavior, "1");
+            return this.CreateVariable("Runtime Behavior", "ac_behavior", this.controlData, EDataTypes.Coded_UInt32, trcParent, ETrcElementType.TXACBehavior, "1");
         }
 
         /// <summary>
@@ -726,12 +726,12 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// </summary>
         /// <param name="trcParent">The TRC Parent.</param>
         /// <returns>The AC value variable.</returns>
-        private IVariable CreateACValueVariable(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent)
+        private IVariable CreateACValueVariable(ITrcElement trcParent)
         {
             // GetACStartValue may be null. ToString on an empty int? gives an empty string, so the
             // variable then has no initial value.
             string valueProperty = this.GetACStartValue().ToString();
-            return this.CreateNonStructVariable("Value", ESignalCStructurePointer.Ac_value, this.codedDataType, trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.ACValue, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, string.Empty, valueProperty);
+            return this.CreateNonStructVariable("Value", ESignalCStructurePointer.Ac_value, this.codedDataType, trcParent, ETrcElementType.ACValue, ETrcFlag.Read, string.Empty, valueProperty);
         }
 
         /// <summary>
@@ -739,9 +739,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// </summary>
         /// <param name="trcParent">The TRC parent.</param>
         /// <returns>The AC Offset variable.</returns>
-        private IVariable CreateACOffsetVariable(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent)
+        private IVariable CreateACOffsetVariable(ITrcElement trcParent)
         {
-            return this.CreateNonStructVariable("Offset", ESignalCStructurePointer.Ac_offset, this.codedDataType, trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.ACOffset, string.Empty);
+            return this.CreateNonStructVariable("Offset", ESignalCStructurePointer.Ac_offset, this.codedDataType, trcParent, ETrcElementType.ACOffset, string.Empty);
         }
 
         /// <summary>
@@ -752,7 +752,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         {
             // The group takes this group as its parent, and its variables take the new group as
             // their TRC parent, so they appear nested under "AliveCounter".
-            var group = new Group("AliveCounter", this, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.ACGroup);
+            var group = new Group("AliveCounter", this, ETrcElementType.ACGroup);
 
             group.AddChildElement(this.CreateACValueVariable(group));
             group.AddChildElement(this.CreateTXACBehaviorVariable(group));
@@ -767,9 +767,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// <returns>The TXInspect Group.</returns>
         private IGroup CreateTxInspectGroup()
         {
-            var group = new Group("Tx Inspect", this, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXInspectGroup);
+            var group = new Group("Tx Inspect", this, ETrcElementType.TXInspectGroup);
 
-            torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable mainTxValue;
+            IVariable mainTxValue;
 
             // Lets look, if we want and we can generate the physical values
             if (this.GeneratePhysicalValueIfPossible && this.isPhysicalValueCreationPossible)
@@ -786,7 +786,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             // Lets look, if the sl port exists and we can generate the physical sl values
             if (this.IsConfiguredForSL)
             {
-                torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable slTxValue;
+                IVariable slTxValue;
                 // The SL variant follows the default SL data type of the bus signal, not the
                 // physical-value setting. A physical SL variant needs a physical type, and
                 // tx_sl_phys_value exists only when physical creation is possible, so the coded
@@ -811,9 +811,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// </summary>
         /// <param name="trcParent">The TRC parent.</param>
         /// <returns>The Available value variable.</returns>
-        private IVariable CreateCodedSLTxValueVariable(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent)
+        private IVariable CreateCodedSLTxValueVariable(ITrcElement trcParent)
         {
-            return this.CreateNonStructVariable("Available SL Value", ESignalCStructurePointer.Tx_sl_value, this.codedDataType, trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXCodedAvailableValue, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, string.Empty, this.sigInstanceHandler.TxCodedDefaultValue);
+            return this.CreateNonStructVariable("Available SL Value", ESignalCStructurePointer.Tx_sl_value, this.codedDataType, trcParent, ETrcElementType.TXCodedAvailableValue, ETrcFlag.Read, string.Empty, this.sigInstanceHandler.TxCodedDefaultValue);
         }
 
         /// <summary>
@@ -821,10 +821,10 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// </summary>
         /// <param name="trcParent">The TRC parent.</param>
         /// <returns>The SL Value variable.</returns>
-        private IVariable CreatePhysicalSLTxValueVariable(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent)
+        private IVariable CreatePhysicalSLTxValueVariable(ITrcElement trcParent)
         {
             var physValue = this.dataTypeConversionInCom ? sigInstanceHandler.TxPhysicalDefaultValue : sigInstanceHandler.TxCodedDefaultValue;
-            return this.CreateNonStructVariable("Available SL Physical Value", ESignalCStructurePointer.Tx_sl_phys_value, this.physicalDataType, trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXPhysAvailableValue, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, unit, physValue);
+            return this.CreateNonStructVariable("Available SL Physical Value", ESignalCStructurePointer.Tx_sl_phys_value, this.physicalDataType, trcParent, ETrcElementType.TXPhysAvailableValue, ETrcFlag.Read, unit, physValue);
         }
         
         /// <summary>
@@ -832,9 +832,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// </summary>
         /// <param name="trcParent">The TRC parent.</param>
         /// <returns>The TXValue variable.</returns>
-        private IVariable CreateCodedTxValueVariable(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent)
+        private IVariable CreateCodedTxValueVariable(ITrcElement trcParent)
         {
-            return this.CreateNonStructVariable("Tx Value", ESignalCStructurePointer.Value, this.codedDataType,  trcParent , torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXValue, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, string.Empty, this.sigInstanceHandler.TxCodedDefaultValue);
+            return this.CreateNonStructVariable("Tx Value", ESignalCStructurePointer.Value, this.codedDataType,  trcParent , ETrcElementType.TXValue, ETrcFlag.Read, string.Empty, this.sigInstanceHandler.TxCodedDefaultValue);
         }
 
         /// <summary>
@@ -842,10 +842,10 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// </summary>
         /// <param name="trcParent">The TRC Parent.</param>
         /// <returns>The Physical value variable.</returns>
-        private IVariable CreatePhysicalTxValueVariable(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent)
+        private IVariable CreatePhysicalTxValueVariable(ITrcElement trcParent)
         {
             string physValue = this.dataTypeConversionInCom ? this.sigInstanceHandler.TxPhysicalDefaultValue : this.sigInstanceHandler.TxCodedDefaultValue;
-            return CreateNonStructVariable("Tx Physical Value", ESignalCStructurePointer.Phys_value, this.physicalDataType, trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType.TXPhysValue, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag.Read, unit, physValue);
+            return CreateNonStructVariable("Tx Physical Value", ESignalCStructurePointer.Phys_value, this.physicalDataType, trcParent, ETrcElementType.TXPhysValue, ETrcFlag.Read, unit, physValue);
         }
 
         /// <summary>
@@ -859,17 +859,17 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
             switch (dataType)
             {
                 case EDataTypes.Coded_UInt8:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.UINT8, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.UINT8, isPointer);
                 case EDataTypes.Coded_Int8:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.INT8, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.INT8, isPointer);
                 case EDataTypes.Coded_UInt16:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.UINT16, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.UINT16, isPointer);
                 case EDataTypes.Coded_Int16:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.INT16, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.INT16, isPointer);
                 case EDataTypes.Coded_UInt32:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.UINT32, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.UINT32, isPointer);
                 case EDataTypes.Coded_Int32:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.INT32, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.INT32, isPointer);
                 case EDataTypes.Coded_UInt64:
                 case EDataTypes.Coded_Int64:
                 case EDataTypes.ASCII:
@@ -877,13 +877,13 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                     // Types with no scalar TRC equivalent (64-bit integers, ASCII, opaque) are
                     // shown as an 8-element uint8 array. Unknown types fall back to a single
                     // uint8.
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.UINT8, 8, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.UINT8, 8, isPointer);
                 case EDataTypes.Float32:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.FLOAT32, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.FLOAT32, isPointer);
                 case EDataTypes.Float64:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.FLOAT64, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.FLOAT64, isPointer);
                 default:
-                    return TrcVariableType.GetTrcVariableType(torneTec.FlexRayMM.TrcFileGenerator.Interfaces.EVariableType.UINT8, isPointer);
+                    return TrcVariableType.GetTrcVariableType(EVariableType.UINT8, isPointer);
             }
         }
 
@@ -994,8 +994,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// <param name="trcParent">The tRC parent.</param>
         /// <param name="trcElementType">Type of the tRC element.</param>
         /// <param name="valueProperty"> The value property.</param>
-        /// <returns>A new torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable.</returns>
-        private IVariable CreateNonStructVariable(string alias, ESignalCStructurePointer ePointer, EDataTypes dataType, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType trcElementType, string valueProperty)
+        /// <returns>A new IVariable.</returns>
+        private IVariable CreateNonStructVariable(string alias, ESignalCStructurePointer ePointer, EDataTypes dataType, ITrcElement trcParent, ETrcElementType trcElementType, string valueProperty)
         {
             // Variables outside a structure are typed as pointers (true), because the name refers
             // to a structure member through its pointer name.
@@ -1014,7 +1014,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// <param name="unitParameter">The unit.</param>
         /// <param name="valueParameter">The value.</param>
         /// <returns>The variable.</returns>
-        private IVariable CreateNonStructVariable(string alias, ESignalCStructurePointer ePointer, EDataTypes dataType, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType trcElementType, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcFlag flags, string unitParameter, string valueParameter)
+        private IVariable CreateNonStructVariable(string alias, ESignalCStructurePointer ePointer, EDataTypes dataType, ITrcElement trcParent, ETrcElementType trcElementType, ETrcFlag flags, string unitParameter, string valueParameter)
         {
             Variable newVar = VariableFactory.CreateVariable(GetVariableFTComName(ePointer), GetVariableType(dataType, true), trcParent, trcElementType, genParameters, alias, isPDUbased, valueParameter);
             newVar.SetFlags(flags);
@@ -1037,8 +1037,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         /// <param name="trcParent">The tRC parent.</param>
         /// <param name="trcElementType">Type of the tRC element.</param>
         /// <param name="valuePropertyValue">The value property value.</param>
-        /// <returns>A new torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable.</returns>
-        private torneTec.FlexRayMM.TrcFileGenerator.Interfaces.IVariable CreateVariable(string @alias, string nameInCStructure, CStructure cStructure, EDataTypes dataType, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ITrcElement trcParent, torneTec.FlexRayMM.TrcFileGenerator.Interfaces.ETrcElementType trcElementType, string valuePropertyValue)
+        /// <returns>A new IVariable.</returns>
+        private IVariable CreateVariable(string @alias, string nameInCStructure, CStructure cStructure, EDataTypes dataType, ITrcElement trcParent, ETrcElementType trcElementType, string valuePropertyValue)
         {
             // Members inside a structure are not pointers (false). Their name is built from the
             // structure and the member name.

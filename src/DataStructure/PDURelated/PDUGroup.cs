@@ -392,7 +392,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
 
         private void CreateFeatureGroup(EFeatureGroupNames featureGroupType)
         {
-            Group featureGroup = new Group(torneTec.FlexRayMM.AbstractGenerator.CommonHelpers.GlobalHelper.EnumToString(featureGroupType), this, FeatureGroupType2ETrcElementType(featureGroupType));
+            Group featureGroup = new Group(GlobalHelper.EnumToString(featureGroupType), this, FeatureGroupType2ETrcElementType(featureGroupType));
 
             IEnumerable<IVariable> variables = GetVariablesForFeatureGroup(featureGroupType, featureGroup);
             foreach (IVariable variable in variables)
