@@ -114,8 +114,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
                 return false;
             }
 
-            Int32 bit = Convert.ToInt32(updateBit);
-            if (bit != -1)
+            if (updateBit.Value != -1)
             {
                 return generateSignalValueVariables;
             }
@@ -159,7 +158,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
             }
             // Converts with the generator's format provider so numbers are written in one fixed
             // format.
-            return Convert.ToString(accessor.GetValue(busCfgSignalIo), genParameters.FormatProvider);
+            return Convert.ToString(obj, genParameters.FormatProvider);
         }
     }
 }

@@ -129,8 +129,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
                 t = nullableConverter.UnderlyingType;
             }
 
-            var castValue = Convert.ChangeType(value, t, cultureInfo);
-            return (T)castValue;
+            return (T)Convert.ChangeType(value, t, cultureInfo);
         }
 
         /// <summary>

@@ -1042,8 +1042,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
         {
             // Members inside a structure are not pointers (false). Their name is built from the
             // structure and the member name.
-            var newVar = (Variable)VariableFactory.CreateVariable(Helper.GetStructureArrayString(nameInCStructure, cStructure), GetVariableType(dataType, false), trcParent, trcElementType, genParameters, alias, isPDUbased, valuePropertyValue);
-            return newVar;
+            return VariableFactory.CreateVariable(Helper.GetStructureArrayString(nameInCStructure, cStructure), GetVariableType(dataType, false), trcParent, trcElementType, genParameters, alias, isPDUbased, valuePropertyValue);
         }
 
         /// <summary>

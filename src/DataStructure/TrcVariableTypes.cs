@@ -179,8 +179,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure
 
         private static string GetBaseTypeName(EVariableType type)
         {
-            EVariableType typeType = type;
-            switch (typeType)
+            switch (type)
             {
                 case EVariableType.Single:
                     return "flt(32, IEEE)";

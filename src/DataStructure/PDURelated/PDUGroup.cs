@@ -1081,19 +1081,19 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
                                     {
                                         continue;
                                     }
-                                    switchCodes.Add(Convert.ToInt32(switchCode));
+                                    switchCodes.Add(switchCode.Value);
                                     break;
                                 case ESubPDUTriggeringType.EVENT_SUB_PDU:
                                     if (!SubPDUHasEventTiming(subPDU))
                                     {
                                         continue;
                                     }
-                                    switchCodes.Add(Convert.ToInt32(switchCode));
+                                    switchCodes.Add(switchCode.Value);
                                     break;
                                 case ESubPDUTriggeringType.CYCLIC_OR_EVENT_SUB_PDU:
                                     if (SubPDUHasEventTiming(subPDU) || SubPDUHasCyclicTiming(subPDU))
                                     {
-                                        switchCodes.Add(Convert.ToInt32(switchCode));
+                                        switchCodes.Add(switchCode.Value);
                                     }
                                     break;
                             }
@@ -1298,7 +1298,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
                   }
                 }
             }
-            return (ecus.Count <= 1) ? false : true;
+            return ecus.Count > 1;
         }
 
         private string GetConfiguredCRCAlgId()

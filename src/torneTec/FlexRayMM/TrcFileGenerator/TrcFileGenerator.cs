@@ -79,12 +79,10 @@ namespace torneTec.FlexRayMM.TrcFileGenerator
                 {
                     // signal based file is only generated if the FR configuration does not use more than one channel
                     // and no SmartHIL hardware is selected.
-                    ICodeFile codeFile = WriteTrcFile(false);
-                    FlushFiles(false, codeFile);
+                    FlushFiles(false, WriteTrcFile(false));
                 }
 
-                ICodeFile codeFile1 = WriteTrcFile(true);
-                FlushFiles(true, codeFile1);
+                FlushFiles(true, WriteTrcFile(true));
             }
             catch (Exception e)
             {
