@@ -21,8 +21,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
             busCfgEntities = generatorParameters.BusCfgEntities;
             HilSignalInstance = hilSignalInstance;
             genParameters = generatorParameters;
-            IKMatrixSignalInstance kmSiCont = kMatrixEntities.SignalInstance;
-            IKMatrixFrame kmFrameCont = kMatrixEntities.Frame;
+            IKMatrixSignalInstance kMatrixSignalInstanceIfc = kMatrixEntities.SignalInstance;
+            IKMatrixFrame kMatrixFrameIfc = kMatrixEntities.Frame;
             // First() throws if the signal instance has no ECU signal instance, so construction
             // fails for signals without that relation.
             ecuSignalInstance = busCfgEntities.SignalInstance.Relations.ECUSignalInstanceRef.Children(hilSignalInstance).First();
@@ -30,9 +30,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
             // FirstOrDefault leaves SendingEcu null when no sending ECU is found on the connected
             // channel.
             SendingEcu = CommonDMChecker.GetSendingEcuOfKmatrixSignalInstance(ecuSignalInstance, true, NameOfConnectedChannel).FirstOrDefault();
-            IObjectBase ecuFrame = kmSiCont.Relations.IsChildOfKMatrixFrame.Children(ecuSignalInstance).First();
-            FrameTriggeringType = (EFrameTriggeringType)kmFrameCont.Data.FrameTriggeringType.GetValue(ecuFrame);
-            IsNM = kmFrameCont.Data.FrameContentType.GetValue(ecuFrame) == EFrameContentType.NM;
+            IObjectBase ecuFrame = kMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixFrame.Children(ecuSignalInstance).First();
+            FrameTriggeringType = (EFrameTriggeringType)kMatrixFrameIfc.Data.FrameTriggeringType.GetValue(ecuFrame);
+            IsNM = kMatrixFrameIfc.Data.FrameContentType.GetValue(ecuFrame) == EFrameContentType.NM;
             // A missing setting (null) counts as false, here and for the status and validity flags
             // below.
             bool generateSignalValueVariables = busCfgEntities.AbstractPort.Data.GenerateTRCSignalValueVariables.GetValue(hilPort) ?? false;
@@ -51,7 +51,7 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
                 CreateRxUpdateBitValue = false;
             }
             CreateValueVariables = generateSignalValueVariables;
-            IObjectBase kmSignal = kmSiCont.Relations.IsChildOfKMatrixSignal.Children(ecuSignalInstance).First();
+            IObjectBase kmSignal = kMatrixSignalInstanceIfc.Relations.IsChildOfKMatrixSignal.Children(ecuSignalInstance).First();
             SignalShortName = kMatrixEntities.Element.Data.ShortName.GetValue(kmSignal);
             // Tx ports use default values and Rx ports use initial values; each is kept both coded
             // and physical, and null when no value is set.
@@ -124,34 +124,34 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal
 
         private string GetValuePropertyString(bool tx, bool coded)
         {
-            IBusCfgSignalData busCfgSignal = busCfgEntities.Signal.Data;
-            IObjectBase busCfgSignalIo = busCfgEntities.SignalInstance.Relations.IsChildOfBusCfgSignal.Children(HilSignalInstance).First();
+            IBusCfgSignalData busCfgSignalData = busCfgEntities.Signal.Data;
+            IObjectBase busCfgSignal = busCfgEntities.SignalInstance.Relations.IsChildOfBusCfgSignal.Children(HilSignalInstance).First();
             IDataAccessor<Object> accessor;
             if (coded)
             {
                 if (tx)
                 {
-                    accessor = busCfgSignal.CodedDefaultValue;
+                    accessor = busCfgSignalData.CodedDefaultValue;
                 }
                 else
                 {
-                    accessor = busCfgSignal.CodedInitialValue;
+                    accessor = busCfgSignalData.CodedInitialValue;
                 }
             }
             else
             {
                 if (tx)
                 {
-                    accessor = busCfgSignal.PhysicalDefaultValue;
+                    accessor = busCfgSignalData.PhysicalDefaultValue;
                 }
                 else
                 {
-                    accessor = busCfgSignal.PhysicalInitialValue;
+                    accessor = busCfgSignalData.PhysicalInitialValue;
                 }
             }
             // A null value returns null instead of an empty string, so callers can tell "not set"
             // from an empty value.
-            Object obj = accessor.GetValue(busCfgSignalIo);
+            Object obj = accessor.GetValue(busCfgSignal);
             if (obj == null)
             {
                 return null;

@@ -447,8 +447,8 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
             // for example DsFtcomTxFrame_<timing>_chB. The variable suffixes below are appended to
             // it.
             string prefix = (IsSendingPDU) ? "DsFtcomTxFrame" : "DsFtcomRxFrame";
-            string iosuffix = (genParameters.IsPDUBasedFibexFile) ? "_" + ShortName + "_" : "_";
-            string commonVarName = prefix + iosuffix + Helper.GetTimingString(connectedEcuFrame, bdasAcc.KMatrixFrameIfc);
+            string shortNamePart = (genParameters.IsPDUBasedFibexFile) ? "_" + ShortName + "_" : "_";
+            string commonVarName = prefix + shortNamePart + Helper.GetTimingString(connectedEcuFrame, bdasAcc.KMatrixFrameIfc);
             if (genParameters.IsMultChProject)
             {
                 commonVarName += "_" + GetChannelIdForFTComVariable();
@@ -585,9 +585,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
                     // The null-frame indicator exists only for non-dynamic PDUs.
                     if (!IsDynamicPDU)
                     {
-                        IVariable slNullFrameVar = VariableFactory.CreateVariable(commonVarName + "_NullFrameIndicator", EVariableType.UINT32, trcParent, ETrcElementType.RxNullFrame, genParameters, "Nullframe", true);
-                        slNullFrameVar.SetFlags(ETrcFlag.ANALOG_INPUT);
-                        variables.Add(slNullFrameVar);
+                        IVariable stNullFrameVar = VariableFactory.CreateVariable(commonVarName + "_NullFrameIndicator", EVariableType.UINT32, trcParent, ETrcElementType.RxNullFrame, genParameters, "Nullframe", true);
+                        stNullFrameVar.SetFlags(ETrcFlag.ANALOG_INPUT);
+                        variables.Add(stNullFrameVar);
                     }
 
                     if (HasSubPDUs(ESubPDUTriggeringType.CYCLIC_OR_EVENT_SUB_PDU))
@@ -894,12 +894,12 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
         /// The slot, base cycle and repetition take priority over the ECU name. The two are never
         /// both appended.
         /// </summary>
-        private static string GetGroupName(HilFrameWithPorts hilPDU, bool hasParentPDUGroup, bool includeECUNameInGroupName)
+        private static string GetGroupName(HilFrameWithPorts hilPDU, bool includeTimingInGroupName, bool includeECUNameInGroupName)
         {
             IKMatrixFrameData frameDataIfc = static_bdasAcc.KMatrixFrameIfc.Data;
             StringBuilder sb = new StringBuilder();
             sb.Append(hilPDU.ShortName);
-            if (hasParentPDUGroup)
+            if (includeTimingInGroupName)
             {
                 IObjectBase ecuFrame = static_bdasAcc.BusCfgFrameIfc.Relations.ECUFrameRef.Children(hilPDU.HilFrame).First();
                 sb.Append("_" + frameDataIfc.SlotId.GetValue(ecuFrame).Value);

@@ -151,12 +151,12 @@ namespace torneTec.FlexRayMM.TrcFileGenerator.Internal.DataStructure.PDURelated
         /// <returns>Wether the hil port is connected with the other element.</returns>
         internal bool IsHilPortConnectedWith(IObjectBase hilPort, IObjectBase elementToCheck)
         {
-            var hilPortRelation = this.bdasAcc.BusCfgAbstractPortIfc;
+            var hilPortIfc = this.bdasAcc.BusCfgAbstractPortIfc;
             var kMatrixECUInterface = this.bdasAcc.KMatrixECUIfc;
             var kMatrixChannelInterface = this.bdasAcc.KMatrixChannelIfc;
             // For an ECU the port must reference it directly.
             if (kMatrixECUInterface.CanHandleEntity(elementToCheck)
-                && hilPortRelation.Relations.ECURef.Children(hilPort).Contains(elementToCheck))
+                && hilPortIfc.Relations.ECURef.Children(hilPort).Contains(elementToCheck))
             {
                 return true;
             }

@@ -187,9 +187,9 @@ namespace torneTec.FlexRayMM.TrcFileGenerator
             IGroup structureGroup = new Group(structureName, parentElement, trcElementType);
 
             // All ECUs with a Task-connected ECUPort: only these ecu will haven a structur in the trc file.
-            IEnumerable<IObjectBase> specificPortsConnectedWithTaskAndECUs = Helper.GetECUsWithTaskConnectedPorts(bdasAcc.BusCfgData, eConfigType, genParameters.DataTypeConversionInCom);
+            IEnumerable<IObjectBase> ecusWithTaskConnectedPorts = Helper.GetECUsWithTaskConnectedPorts(bdasAcc.BusCfgData, eConfigType, genParameters.DataTypeConversionInCom);
 
-            foreach (var ecu in specificPortsConnectedWithTaskAndECUs)
+            foreach (var ecu in ecusWithTaskConnectedPorts)
             {
                 IGroup eCUGroup = CreateEcuGroup_PDUbased(ecu, eConfigType, structureGroup);
                 if (eCUGroup != null)
@@ -511,16 +511,16 @@ namespace torneTec.FlexRayMM.TrcFileGenerator
 
             foreach (IObjectBase specificPort in Helper.GetHilPortsConnectedWithATask(genParameters.BdasAccessors.BusCfgData, configType))
             {
-                IObjectBase parentEcuPort = bdasAcc.BusCfgAbstractPortIfc.Relations.ECURef.Children(specificPort).First();
-                List<IFrameParameterProvider> frameParameterProvider = GetFrameParameterProvidersToEcu(allSignalsInECUs, parentEcuPort);
+                IObjectBase ecuOfPort = bdasAcc.BusCfgAbstractPortIfc.Relations.ECURef.Children(specificPort).First();
+                List<IFrameParameterProvider> frameParameterProviders = GetFrameParameterProvidersToEcu(allSignalsInECUs, ecuOfPort);
 
                 // Signal instances and raw frames of a port are decided independently of each
                 // other, so a port can contribute both, one of them, or neither.
                 if (Helper.PortIsRelevantForTRCGeneration(specificPort, true, false, genParameters.DataTypeConversionInCom, false))
-                    InsertAllSignalInstancesOfPortIntoList(specificPort, frameParameterProvider, genParameters.IsXcpMasterECUConfigured);
+                    InsertAllSignalInstancesOfPortIntoList(specificPort, frameParameterProviders, genParameters.IsXcpMasterECUConfigured);
 
                 if (bdasAcc.BusCfgAbstractPortIfc.Data.GenerateTRCPDURawDataVariables.GetValue(specificPort).Value)
-                    InsertAllRxRawFramesOfPortIntoList(specificPort, frameParameterProvider, genParameters.IsXcpMasterECUConfigured, genParameters);
+                    InsertAllRxRawFramesOfPortIntoList(specificPort, frameParameterProviders, genParameters.IsXcpMasterECUConfigured, genParameters);
             }
 
             foreach (List<IFrameParameterProvider> frameParameterProviderList in allSignalsInECUs.Values)
@@ -574,13 +574,13 @@ namespace torneTec.FlexRayMM.TrcFileGenerator
         /// </summary>
         private static List<IFrameParameterProvider> GetFrameParameterProvidersToEcu(IDictionary<IObjectBase, List<IFrameParameterProvider>> ecuSignals, IObjectBase ecu)
         {
-            List<IFrameParameterProvider> frameParameterProvider;
-            if (!ecuSignals.TryGetValue(ecu, out frameParameterProvider))
+            List<IFrameParameterProvider> frameParameterProviders;
+            if (!ecuSignals.TryGetValue(ecu, out frameParameterProviders))
             {
-                frameParameterProvider = new List<IFrameParameterProvider>();
-                ecuSignals.Add(ecu, frameParameterProvider);
+                frameParameterProviders = new List<IFrameParameterProvider>();
+                ecuSignals.Add(ecu, frameParameterProviders);
             }
-            return frameParameterProvider;
+            return frameParameterProviders;
         }
 
         /// <summary>
@@ -667,14 +667,14 @@ namespace torneTec.FlexRayMM.TrcFileGenerator
 
         private string GetIncludeParameterValue(bool sending)
         {
-            var ecuNetworkPortObjectList = sending
+            var hilPorts = sending
                                     ? bdasAcc.BusCfgOutPortIfc.TopNodes
                                     : bdasAcc.BusCfgInPortIfc.TopNodes;
 
             // The dictionary is used as a set of the boolean results seen. Only simulated ports
             // are examined.
             var containsFlags = new Dictionary<bool, int>();
-            foreach (IObjectBase portObject in ecuNetworkPortObjectList)
+            foreach (IObjectBase portObject in hilPorts)
             {
                 bool isSimulated = bdasAcc.BusCfgAbstractPortIfc.Data.IsSimulated.GetValue(portObject).Value;
                 if (!isSimulated)
